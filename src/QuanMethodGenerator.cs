@@ -190,10 +190,9 @@ namespace QuantifyClassLibrary
                             // ConvertReferenceIDs turns it into an index.
                             if (compRow.QuantitationDetails_RRTRefID <= 0)
                             {
-                                // The database ID is used as a record index here, so it is stored
-                                // only if a record happens to sit at that position;
-                                // ConvertReferenceIDs does not correct it later.
-                                qCmpd.RelativeRetentionTimeRef = qCmpd.QuantitationDetailsTableID;
+                                // Its own database ID, which ConvertReferenceIDs turns into its
+                                // own record index.
+                                qCmpd.RelativeRetentionTimeRefQuantitationDetailsID = qCmpd.QuantitationDetailsTableID;
                             }
                             else
                             {

@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Forms;
-using Waters.MassLynx.Quanlynx.Interop.QuanInterface;
 
 using CompoundDatabaseClassLibrary;
 
@@ -30,7 +29,7 @@ namespace QuantifyClassLibrary
         {
             if (bFileLoaded)
             {
-                // Closing resets the record count to "0". Opening does not change it.
+                // Closing resets the record count to "0"; opening shows the loaded method's count.
                 bFileLoaded = false;
                 numRecords.Text = "0";
             }
@@ -38,8 +37,8 @@ namespace QuantifyClassLibrary
             {
                 string filePath = methodFile.Text;   
                 CQuanMethod q = new CQuanMethod();
-                string path = @"C:\MassLynx\Quantify.pro\Methdb\Qmeth1.mdb";
-                q.LoadMethodFile(path);
+                bFileLoaded = q.LoadMethodFile(filePath);
+                numRecords.Text = q.NumberOfRecords.ToString();
                 for (int i = 0; i < q.NumberOfRecords; ++i)
                 {
                     CQuanMethod.CQuanCompound compoundMethod = q[i];
@@ -100,6 +99,8 @@ namespace QuantifyClassLibrary
                 CompositeAnalysisDataSetMRM cads = new CompositeAnalysisDataSetMRM(iAnalysisID);
                 AnalysesDataset ads = new AnalysesDataset(iAnalysisID);
                 ads.FillFromDB(db);
+                IonDetailsDataSet ionDetails = new IonDetailsDataSet();
+                ionDetails.FillFromDB(db);
                 // If the dataset has no rows for this ID, nothing is exported and no message
                 // appears.
                 foreach (AnalysesDataRow adr in ads.Dic.Values)
@@ -107,7 +108,7 @@ namespace QuantifyClassLibrary
                     MassSpectrometerClassLibrary.IonExportModeConfiguration xpConfig =
                         new MassSpectrometerClassLibrary.IonExportModeConfiguration(adr.IonExportMode);
                     // The returned bool alone decides which message the user sees.
-                    if (QuanMethodGenerator.ExportQuanMethod(db, cads, ionModes, null, null, null, 0, templateMethod.Text, saveMethod.Text, xpConfig))
+                    if (QuanMethodGenerator.ExportQuanMethod(db, cads, ionModes, null, null, ionDetails, 0, templateMethod.Text, saveMethod.Text, xpConfig))
                     {
                         MessageBox.Show("Export Succeeded");
                     }
