@@ -65,14 +65,12 @@ static void set_string(char **dest, const char *value)
 Record *CMethodRecord_CreateRecord(const Record *templ)
 {
 	Record *r = calloc(1, sizeof(Record));
-	for (size_t i = 0; i < NFIELDS; i++) {
-		const Field *f = &fields[i];
-		if (f->type == STR)
-			*AT(r, f, char *) = strdup(templ ? *AT(templ, f, char *) : "");
-		else if (templ)
-			memcpy((char *)r + f->offset, (const char *)templ + f->offset,
-				f->type == DBL ? sizeof(double) : sizeof(int));
-	}
+	if (templ)
+		*r = *templ;
+	/* The copy owns strings of its own. */
+	for (size_t i = 0; i < NFIELDS; i++)
+		if (fields[i].type == STR)
+			*AT(r, &fields[i], char *) = strdup(templ ? *AT(templ, &fields[i], char *) : "");
 	return r;
 }
 
