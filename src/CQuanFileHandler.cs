@@ -182,6 +182,7 @@ namespace QuantifyClassLibrary
 				else
 				{
 					m_strLastError = "Failed to write to file";
+					this.CloseFile();
 				}
 			}
 			else

@@ -155,7 +155,11 @@ namespace QuantifyClassLibrary
             bool bRet = false;
             if (!bMethodOpen)
             {
-                // A template from a failed earlier call is replaced without being disposed.
+                // A template from a failed earlier call is disposed before it is replaced.
+                if (templateMethod != null)
+                {
+                    templateMethod.Dispose();
+                }
                 templateMethod = new CQuanMethod();
                 if ((this.templateMethod.LoadMethodFile(strTemplateMethod)) &&
                     (this.NewMethod()))

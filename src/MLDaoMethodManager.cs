@@ -49,7 +49,7 @@ namespace QuantifyClassLibrary
 		/// <returns></returns>
 		[DllImport("MLDao.dll", EntryPoint = "?Close@CRecordManager@@UAEXXZ",
 			CallingConvention = CallingConvention.ThisCall)]
-		public static extern bool ClearRecords(IntPtr pThis);
+		public static extern void ClearRecords(IntPtr pThis);
 
 		#endregion
 
@@ -66,7 +66,8 @@ namespace QuantifyClassLibrary
 		/// Destroys the instance CMethodManager object
 		/// </summary>
 		/// <param name="ptr">the pointer to the CMethodManager instance </param>
-		[DllImport("MLDao.dll", EntryPoint = "?ReleaseInstance@CMethodManager@@SAXPAV1@@Z")]
+		[DllImport("MLDao.dll", EntryPoint = "?ReleaseInstance@CMethodManager@@SAXPAV1@@Z",
+			CallingConvention = CallingConvention.Cdecl)]
 		public static extern void ReleaseInstance(IntPtr ptr);
 
 		#region "Methods (13) "

@@ -60,14 +60,16 @@ namespace QuantifyClassLibrary
 		/// </summary>
 		/// <param name="pTemplateRec"></param>
 		/// <returns></returns>
-		[DllImport("MLDao.dll", EntryPoint = "?CreateRecord@CMethodRecord@@SAPAV1@PAV1@@Z")]
+		[DllImport("MLDao.dll", EntryPoint = "?CreateRecord@CMethodRecord@@SAPAV1@PAV1@@Z",
+			CallingConvention = CallingConvention.Cdecl)]
 		public static extern IntPtr CreateRecord(IntPtr pTemplateRec);
 
 		/// <summary>
 		/// Frees a record made by CreateRecord; pair each CreateRecord with one call here unless
 		/// ownership passes elsewhere.
 		/// </summary>
-		[DllImport("MLDao.dll", EntryPoint = "?ReleaseRecord@CMethodRecord@@SAXPAV1@@Z")]
+		[DllImport("MLDao.dll", EntryPoint = "?ReleaseRecord@CMethodRecord@@SAXPAV1@@Z",
+			CallingConvention = CallingConvention.Cdecl)]
 		public static extern void ReleaseRecord(IntPtr pRec);
 
 		[DllImport("MLDao.dll", EntryPoint = "?GetNameLPCTSTR@CMethodRecord@@QBEPBDXZ",

@@ -88,9 +88,9 @@ namespace QuantifyClassLibrary
 
 					// Get rt
 					float foundRT = Single.NaN;
-					// Parsed with the current culture, so "1.25" can fail where the decimal
-					// separator is a comma, and such compounds are skipped.
-					if (!Single.TryParse(foundRTString, out foundRT)) { continue; }
+					// The file writes times with a dot, so they are parsed with the invariant culture.
+					if (!Single.TryParse(foundRTString, System.Globalization.NumberStyles.Float,
+						System.Globalization.CultureInfo.InvariantCulture, out foundRT)) { continue; }
 
 					// Don't want duplicates
 					if (rtList.ContainsKey(compoundName)) { continue; }

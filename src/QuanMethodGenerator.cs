@@ -167,11 +167,11 @@ namespace QuantifyClassLibrary
                             // Compound may not have a type - especially if Import from TargetLynx
                         }
                         int function = 0;
-                        // Sequential functions 0, 1, 2, ... are given only when no mapping exists
-                        // at all and the instrument is not PreQuattro; a PreQuattro with no
-                        // mapping gets function 0.
-                        if ( (MSGlobals.CurrentInstrument.InstrumentType != MSInstrumentType.PreQuattro) &&
-                             (ionDetailsToFunc == null || !ionDetailsToFunc.TryGetValue(compRow.QuantitationDetails_IonDetailsID, out function)) &&
+                        // A mapped function is always used. Sequential functions 0, 1, 2, ... are
+                        // given only when no mapping exists at all and the instrument is not
+                        // PreQuattro; a PreQuattro with no mapping gets function 0.
+                        if ( (ionDetailsToFunc == null || !ionDetailsToFunc.TryGetValue(compRow.QuantitationDetails_IonDetailsID, out function)) &&
+                             (MSGlobals.CurrentInstrument.InstrumentType != MSInstrumentType.PreQuattro) &&
                              (!haveFuctionDetails) )
                         {
                             // Have no function data (e.g. TargetLynx)

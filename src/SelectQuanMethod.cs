@@ -37,16 +37,22 @@ namespace QuantifyClassLibrary
             {
                 string filePath = methodFile.Text;   
                 CQuanMethod q = new CQuanMethod();
-                bFileLoaded = q.LoadMethodFile(filePath);
-                numRecords.Text = q.NumberOfRecords.ToString();
-                for (int i = 0; i < q.NumberOfRecords; ++i)
+                try
                 {
-                    CQuanMethod.CQuanCompound compoundMethod = q[i];
-                    int iCalRef = compoundMethod.GetCalRef();
-                    bool tmp = compoundMethod.UseRRT;
-                    UtilityClassLibrary.QPDebug.WriteLine(iCalRef.ToString());
+                    bFileLoaded = q.LoadMethodFile(filePath);
+                    numRecords.Text = q.NumberOfRecords.ToString();
+                    for (int i = 0; i < q.NumberOfRecords; ++i)
+                    {
+                        CQuanMethod.CQuanCompound compoundMethod = q[i];
+                        int iCalRef = compoundMethod.GetCalRef();
+                        bool tmp = compoundMethod.UseRRT;
+                        UtilityClassLibrary.QPDebug.WriteLine(iCalRef.ToString());
+                    }
                 }
-                q.Dispose();
+                finally
+                {
+                    q.Dispose();
+                }
             }
             // The status label and button caption follow bFileLoaded after either branch, so the
             // button always offers the opposite action.

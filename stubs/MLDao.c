@@ -89,12 +89,11 @@ Manager *CMethodManager_CreateInstance(void)
 	return calloc(1, sizeof(Manager));
 }
 
-int CRecordManager_Close(Manager *m)
+void CRecordManager_Close(Manager *m)
 {
 	for (int i = 0; i < m->size; i++)
 		release_record(m->records[i]);
 	m->size = 0;
-	return 1;
 }
 
 int CMethodManager_CloseFile(Manager *m)

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using Xunit;
 
@@ -34,6 +35,19 @@ namespace QuantifyClassLibrary.Tests
                 "</QUANDATASET>");
 
             Assert.Equal(new Dictionary<string, float> { { "caffeine", 1.5f } }, rts);
+
+            // The file's dot-decimal times read the same where the decimal separator is a comma.
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Assert.Equal(1.25f, QuanInterface.GetRTsFromXML(
+                    "<QUANDATASET><COMPOUND name=\"A\"><PEAK foundrt=\"1.25\"/></COMPOUND></QUANDATASET>")["a"]);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
     }
 }

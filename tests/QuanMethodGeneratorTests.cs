@@ -155,6 +155,10 @@ INSERT INTO QuanIonDetails VALUES (100, 10, 1, 1, 1, 0), (101, 10, 3, 0, 0.5, 0)
                 {
                     Assert.Equal(new[] { 0, 0 }, Each(method, c => c.RawAcquisitionFunction));
                 }
+                using (CQuanMethod method = Export(new CompositeAnalysisDataSetMRM(1), "1,1,1,0,0", 0, new Dictionary<int, int> { { 1, 3 } }))
+                {
+                    Assert.Equal(new[] { 3, 0 }, Each(method, c => c.RawAcquisitionFunction));
+                }
             }
             finally
             {
