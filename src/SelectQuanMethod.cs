@@ -36,8 +36,7 @@ namespace QuantifyClassLibrary
             else
             {
                 string filePath = methodFile.Text;   
-                CQuanMethod q = new CQuanMethod();
-                try
+                using (CQuanMethod q = new CQuanMethod())
                 {
                     bFileLoaded = q.LoadMethodFile(filePath);
                     numRecords.Text = q.NumberOfRecords.ToString();
@@ -48,10 +47,6 @@ namespace QuantifyClassLibrary
                         bool tmp = compoundMethod.UseRRT;
                         UtilityClassLibrary.QPDebug.WriteLine(iCalRef.ToString());
                     }
-                }
-                finally
-                {
-                    q.Dispose();
                 }
             }
             // The status label and button caption follow bFileLoaded after either branch, so the
