@@ -536,13 +536,13 @@ namespace QuantifyClassLibrary
                 {
                     // 1 = locate by RT
                     // 2 = locate by RRT
-                    int newValue = (value ? 2 : 1);
+                    int newValue = (int)(value ? MLDaoMethodRecord.LocateType.METH_RRT : MLDaoMethodRecord.LocateType.METH_RT);
                     MLDaoMethodRecord.SetLocateBy(methodRecord, ref newValue);
                 }
                 get
                 {
                     int iRet = MLDaoMethodRecord.GetLocateBy(methodRecord);
-                    return (iRet == 2);
+                    return (iRet == (int)MLDaoMethodRecord.LocateType.METH_RRT);
                 }
             }
 
