@@ -44,7 +44,6 @@ namespace QuantifyClassLibrary
                     {
                         CQuanMethod.CQuanCompound compoundMethod = q[i];
                         int iCalRef = compoundMethod.GetCalRef();
-                        bool tmp = compoundMethod.UseRRT;
                         UtilityClassLibrary.QPDebug.WriteLine(iCalRef.ToString());
                     }
                 }
